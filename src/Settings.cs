@@ -35,12 +35,12 @@ namespace RightfulOwnership
 
         private string ReadAttribute(string id, string attribute)
         {
-            return xml.ChildNodes[1].SelectSingleNode(id)?.Attributes.GetNamedItem(attribute)?.Value as string;
+            return xml.ChildNodes[1].SelectSingleNode(id)?.Attributes.GetNamedItem(attribute)?.Value;
         }
 
         private string ReadValue(string id)
         {
-            return xml.ChildNodes[1].SelectSingleNode(id)?.Value as string;
+            return xml.ChildNodes[1].SelectSingleNode(id)?.Value;
         }
 
         public bool GetUsePolicy()
