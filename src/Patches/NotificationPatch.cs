@@ -16,7 +16,7 @@ namespace RightfulOwnership.Patches
             if (detail == ChangeOwnerOfSettlementDetail.BySiege && Hero.MainHero == capturerHero && Main.BypassElection(capturerHero.MapFaction))
             {
                 //Write the new lord notification
-                TextObject textObject = new TextObject("{SETTLEMENT} is yours.", null);
+                TextObject textObject = new TextObject("{SETTLEMENT} is yours.");
                 textObject.SetTextVariable("SETTLEMENT", settlement.Name);
                 InformationManager.AddQuickInformation(textObject, 0, null, "");
 
