@@ -37,7 +37,7 @@ namespace TaleWorlds.Localization
         private string text;
         private Dictionary<string, TextObject> variables = new();
 
-        public TextObject(string text, Dictionary<string, object> attributes = null)
+        public TextObject(string text)
         {
             this.text = text;
         }
